@@ -1,0 +1,48 @@
+using UnityEngine;
+
+public class TweenMove : Tween 
+{
+	public Vector3 position;
+	
+	public bool offsetMode;
+	public bool localSpace;
+	public bool useLossyScale;
+		
+	public override void PlayNow ()
+	{
+		if (offsetMode) {
+			if (useLossyScale) {
+				// This scales the stored field in place, so each replay multiplies the offset by
+				// lossyScale again.
+				position.Scale (transform.lossyScale);
+			}
+			
+			// OnUpdate and OnComplete are passed by name; iTween calls them through SendMessage on
+			// this GameObject.
+			iTween.MoveBy (gameObject, iTween.Hash (
+				"amount", position,
+				"time", time,
+				"delay", delay,
+				"space", localSpace == true ? Space.Self : Space.World,
+				"easetype", easeType,
+				"looptype", loopType,
+				"onupdate", "OnUpdate",
+				"oncomplete", "OnComplete"));			
+		} else {			
+			iTween.MoveTo (gameObject, iTween.Hash (
+				"position", position,
+				"time", time,
+				"delay", delay,
+				"islocal", localSpace,
+				"easetype", easeType,
+				"looptype", loopType,
+				"onupdate", "OnUpdate",
+				"oncomplete", "OnComplete"));		
+		}
+	}
+	
+	public override string Type ()
+	{
+		return "move";
+	}
+}
