@@ -68,7 +68,7 @@ public class SkinScrollView : MonoBehaviour {
         // width, which centres the row.
         rectTransform.localPosition = new Vector3(-GameManager.instance.skins.Count * GameManager.instance.skinItemWidth / 2 - GameManager.instance.skinItemWidth / 2, 0, 0);
         var index = 0;
-        foreach (var skin in GameManager.instance.sortSkins) {
+        foreach (Skin skin in GameManager.instance.sortSkins) {
             var skinItem = SkinItem.Create(rectTransform, skin, index);
             rectTransform.sizeDelta = rectTransform.sizeDelta.NewX(rectTransform.sizeDelta.x + GameManager.instance.skinItemWidth);
             rectTransform.localPosition = rectTransform.localPosition + new Vector3(GameManager.instance.skinItemWidth, 0, 0);

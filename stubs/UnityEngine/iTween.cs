@@ -1,0 +1,158 @@
+// Stand-in for the iTween tweening plug-in (MoveTo, MoveBy, ValueTo, Stop, Pause, Resume).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class iTween : MonoBehaviour
+{
+	public enum EaseType
+	{
+		easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeInQuart, easeOutQuart, easeInOutQuart,
+		easeInQuint, easeOutQuint, easeInOutQuint, easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo,
+		easeInCirc, easeOutCirc, easeInOutCirc, linear, spring, easeInBounce, easeOutBounce, easeInOutBounce, easeInBack, easeOutBack,
+		easeInOutBack, easeInElastic, easeOutElastic, easeInOutElastic, punch
+	}
+	public enum LoopType { none, loop, pingPong }
+
+	static readonly List<iTween> all = new List<iTween>();
+
+	public string type, method;
+	Hashtable args;
+	float time = 1f, delay, wait, running, percentage, lastEase;
+	EaseType ease = EaseType.easeOutExpo;
+	LoopType loop;
+	bool begun, reverse, paused, done, local, vector;
+	Space space = Space.Self;
+	Vector3 fromV, toV;
+	float fromF, toF;
+
+	public static Hashtable Hash(params object[] args)
+	{
+		var table = new Hashtable();
+		for (int i = 0; i + 1 < args.Length; i += 2) table[args[i].ToString().ToLowerInvariant()] = args[i + 1];
+		return table;
+	}
+
+	public static void MoveTo(GameObject target, Hashtable args) { Launch(target, args, "move", "to"); }
+	public static void MoveBy(GameObject target, Hashtable args) { Launch(target, args, "move", "by"); }
+	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, "value", "to"); }
+
+	public static void Stop(GameObject target) { Stop(target, ""); }
+	public static void Stop(GameObject target, string type) { foreach (var t in Matching(target, type)) { t.done = true; Destroy(t); } }
+	public static void Pause(GameObject target, string type) { foreach (var t in Matching(target, type)) t.paused = true; }
+	public static void Resume(GameObject target, string type) { foreach (var t in Matching(target, type)) t.paused = false; }
+
+	static List<iTween> Matching(GameObject target, string type)
+	{
+		all.RemoveAll(t => t == null || t.done);
+		return all.FindAll(t => t.gameObject == target && (t.type + t.method).StartsWith(type ?? "", StringComparison.OrdinalIgnoreCase));
+	}
+
+	static void Launch(GameObject target, Hashtable args, string type, string method)
+	{
+		var t = target.AddComponent<iTween>();
+		t.type = type;
+		t.method = method;
+		t.args = args = args ?? new Hashtable();
+		if (args["time"] != null) t.time = Convert.ToSingle(args["time"]);
+		if (args["delay"] != null) t.wait = t.delay = Convert.ToSingle(args["delay"]);
+		if (args["easetype"] != null) t.ease = args["easetype"] is string e ? (EaseType)Enum.Parse(typeof(EaseType), e, true) : (EaseType)args["easetype"];
+		if (args["looptype"] != null) t.loop = args["looptype"] is string l ? (LoopType)Enum.Parse(typeof(LoopType), l, true) : (LoopType)args["looptype"];
+		if (args["islocal"] != null) t.local = (bool)args["islocal"];
+		if (args["space"] != null) t.space = (Space)args["space"];
+		all.Add(t);
+	}
+
+	void Begin()
+	{
+		begun = true;
+		if (type != "value")
+			foreach (var other in Matching(gameObject, type))
+				if (other != this && other.begun && other.method == method) { other.done = true; Destroy(other); }
+		if (type == "value")
+		{
+			vector = args["from"] is Vector3 || args["to"] is Vector3;
+			if (vector) { fromV = (Vector3)args["from"]; toV = (Vector3)args["to"]; }
+			else { fromF = Convert.ToSingle(args["from"]); toF = Convert.ToSingle(args["to"]); }
+		}
+		else if (method == "to")
+		{
+			fromV = local ? transform.localPosition : transform.position;
+			toV = args["position"] is Transform p ? p.position : (Vector3)args["position"];
+		}
+		else toV = (Vector3)args["amount"];
+	}
+
+	void Update()
+	{
+		if (args == null || done) { if (args == null) Destroy(this); return; }
+		if (paused) return;
+		if (wait > 0) { wait -= Time.deltaTime; return; }
+		if (!begun) Begin();
+		if (reverse ? percentage > 0 : percentage < 1)
+		{
+			Apply();
+			Callback("onupdate");
+			running += Time.deltaTime;
+			percentage = time > 0 ? running / time : 1;
+			if (reverse) percentage = 1 - percentage;
+			return;
+		}
+		percentage = percentage > 0.5f ? 1 : 0;
+		Apply();
+		if (type == "value") Callback("onupdate");
+		if (loop == LoopType.none) { done = true; Destroy(this); }
+		else
+		{
+			running = 0;
+			wait = delay;
+			if (loop == LoopType.pingPong) reverse = !reverse;
+			else { percentage = 0; Apply(); }
+		}
+		Callback("oncomplete");
+	}
+
+	object current;
+
+	void Apply()
+	{
+		float e = Ease(Mathf.Clamp01(percentage));
+		if (type == "value") current = vector ? (object)(fromV + (toV - fromV) * e) : fromF + (toF - fromF) * e;
+		else if (method == "to")
+		{
+			var p = fromV + (toV - fromV) * e;
+			if (local) transform.localPosition = p; else transform.position = p;
+		}
+		else
+		{
+			var step = toV * (e - lastEase);
+			transform.position += space == Space.Self ? transform.rotation * step : step;
+		}
+		lastEase = e;
+	}
+
+	float Ease(float p)
+	{
+		switch (ease)
+		{
+			case EaseType.easeInQuad: return p * p;
+			case EaseType.easeOutQuad: return p * (2 - p);
+			case EaseType.easeInOutQuad: return p < 0.5f ? 2 * p * p : 1 - 2 * (1 - p) * (1 - p);
+			case EaseType.easeInSine: return 1 - Mathf.Cos(p * Mathf.PI / 2);
+			case EaseType.easeOutSine: return Mathf.Sin(p * Mathf.PI / 2);
+			case EaseType.easeInOutSine: return (1 - Mathf.Cos(p * Mathf.PI)) / 2;
+			default: return p;
+		}
+	}
+
+	void Callback(string key)
+	{
+		object cb = args[key];
+		if (cb == null) return;
+		object param = key == "onupdate" && type == "value" ? current : args[key + "params"];
+		GameObject target = args[key + "target"] as GameObject ?? gameObject;
+		if (cb is string name) target.SendMessage(name, param, SendMessageOptions.DontRequireReceiver);
+		else if (cb is Action<object> action) action(param);
+	}
+}
