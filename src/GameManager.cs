@@ -130,6 +130,10 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 
+	void Update() {
+		UpdateRateStatus();
+	}
+
 	void OnResume() {
 		paused = false;
 	}
