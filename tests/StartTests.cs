@@ -1,5 +1,7 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Launch;
 
@@ -8,21 +10,109 @@ public class StartTests
 	[Fact]
 	public void SplashLoadsHomeOnceAndCountsLaunches()
 	{
+		var dir = NewFolder();
+		for (int i = 1; i <= 2; i++)
+			Run((string d, int n) => {
+				Start("--seed", "1", "--data", d);
+				Assert.StartsWith("scene: Splash", Screen());
+				Player.Run(1.9f);
+				Assert.Equal("Splash", GameManager.instance.currentScene);
+				Player.Run(0.2f);
+				Assert.Equal("Home", GameManager.instance.currentScene);
+				var manager = GameManager.instance;
+				var bgm = BgmController.instance;
+				manager.LoadScene("Splash");
+				Player.Run(0.1f);
+				Assert.Equal("Splash", manager.currentScene);
+				Assert.Same(manager, Object.FindObjectsOfType<GameManager>().Single());
+				Assert.Same(bgm, Object.FindObjectsOfType<BgmController>().Single());
+				Player.Run(2);
+				Assert.Equal("Home", manager.currentScene);
+				Assert.Equal(n, manager.playTimes);
+			}, dir, i);
+	}
+
+	[Fact]
+	public void LanguagePicksTextsNamesAndReviveTitle()
+	{
+		foreach (var lang in new[] { "CN:开始:游客:贪吃王", "CT:開始:遊客:貪吃王", "EN:Start:Guest:Viper" })
+			Run((string a) => {
+				var p = a.Split(':');
+				Start("--seed", "1", "--language", p[0]);
+				Do("wait 2.5");
+				Assert.Equal(p[1], GameObject.Find("Canvas/SkinScrollView/UseButton/Text").GetComponent<Text>().text);
+				Assert.Matches("^" + p[2] + "\\d{5}$", GameManager.instance.playerName);
+				Assert.Contains(p[3], GameManager.instance.snakeNames);
+				var panel = Panel.Open("RevivePanel");
+				Player.Frame();
+				Assert.Equal(p[0] == "EN", panel.transform.Find("InnerPanel/ReviveTitle").gameObject.activeSelf);
+			}, lang);
+	}
+
+	[Fact]
+	public void SceneLoadsOnceAndHomeActionRunsAfterLoad()
+	{
 		Run(() => {
-			Start();
-			Assert.Equal("Splash", GameManager.instance.currentScene);
-			Player.Run(1.9f);
-			Assert.Equal("Splash", GameManager.instance.currentScene);
-			Player.Run(0.2f);
-			Assert.Equal("Home", GameManager.instance.currentScene);
-			var manager = GameManager.instance;
-			manager.LoadScene("Splash");
-			manager.LoadScene("Game");
+			var log = Start("--seed", "1", "--debug");
+			Do("wait 2.5");
+			HomeTests.Until(() => EzAds.IsRewardedVideoLoaded());
+			var gm = GameManager.instance;
+			gm.SwitchScene("Game");
+			gm.LoadScene("Home");
+			Player.Run(1);
+			gm.SwitchScene("Game");
+			Player.Run(1);
+			Assert.Equal("Game", gm.currentScene);
+			Assert.Single(Regex.Matches(log.ToString(), "Screen Game"));
+			Assert.DoesNotMatch("Screen Home", log.ToString());
+			gm.targetScene = "Home";
+			gm.LoadTargetScene();
+			log.GetStringBuilder().Clear();
+			Player.Frame();
+			Assert.Equal("Home", gm.currentScene);
+			Assert.DoesNotContain("loadRewardView", log.ToString());
+			Player.Frame();
+			Assert.Contains("[Ads] loadRewardView", log.ToString());
+		});
+	}
+
+	[Fact]
+	public void MeteoriteSpinsAndTweensMoveAndRun()
+	{
+		Run(() => {
+			Start("--seed", "1");
+			while (GameManager.instance.currentScene != "Home") Player.Frame();
+			var meteor = GameObject.Find("Canvas/Meteorite").transform;
+			var title = GameObject.Find("Canvas/Title").transform;
+			float y = title.position.y, z = meteor.eulerAngles.z;
+			var ys = new float[150];
+			for (int i = 0; i < ys.Length; i++) { Player.Frame(); ys[i] = title.position.y; }
+			Assert.NotEqual(z, meteor.eulerAngles.z);
+			Assert.Equal(y + 10, ys.Max(), 3);
+			Assert.Equal(y, ys.Skip(90).Min(), 3);
+			Panel.Open("RevivePanel");
+			var circle = GameObject.Find("Canvas/RevivePanel/InnerPanel/ReliveTime/Circle").GetComponent<Image>();
 			Player.Run(2.5f);
-			Assert.Same(manager, GameManager.instance);
-			Assert.Single(Object.FindObjectsOfType<GameManager>());
-			Assert.Equal("Home", manager.currentScene);
-			Assert.Equal(1, manager.playTimes);
+			Assert.Equal(0.5, circle.fillAmount, 1);
+			Player.Run(2.45f);
+			Assert.InRange(circle.fillAmount, 0, 0.02);
+		});
+	}
+
+	[Fact]
+	public void ShowPrintsHomeScreen()
+	{
+		Run(() => {
+			Start("--seed", "1");
+			Do("wait 2.5");
+			GameManager.instance.GainCoins(150);
+			Do("wait 5");
+			var s = Screen();
+			Assert.Contains("Canvas/Nickname: [input] \"" + GameManager.instance.playerName + "\"", s);
+			Assert.Contains("Canvas/CoinText: \"150\"", s);
+			Assert.Contains("UseButton/Text: \"Start\"", s);
+			Assert.Equal("Blue,Owned,Gold,2000,Green,Owned,Orange,500,Purple,300,Rainbow,800,Red,100,Yellow,200,Zebra,1000",
+				string.Join(",", Regex.Matches(s, "skin Skin_(\\w+)|Cost/Text: \"(\\w+)\"").Select(m => m.Groups[1].Value + m.Groups[2].Value)));
 		});
 	}
 }
