@@ -228,10 +228,12 @@ namespace UnityEngine
 		public byte[] bytes { get { return data; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(data) : ""; } }
 		public string error { get { return done ? err : null; } }
-		public override bool keepWaiting { get { return !done; } }
+		// A waiting coroutine waits for the reply, so a request always finishes on the frame after it was made.
+		public override bool keepWaiting { get { request.Wait(); return !done; } }
+		readonly Task request;
 
 		public WWW(string url) : this(url, (byte[])null) { }
-		public WWW(string url, byte[] postData) { this.url = url; _ = Run(postData); }
+		public WWW(string url, byte[] postData) { this.url = url; request = Task.Run(() => Run(postData)); }
 
 		async Task Run(byte[] postData)
 		{
