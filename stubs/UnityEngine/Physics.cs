@@ -21,7 +21,7 @@ namespace UnityEngine
 		[SerializeField] float m_Radius = 0.5f;
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-		internal override Vector3 worldCenter { get { return transform.TransformPoint(m_Center); } }
+		internal override Vector3 worldCenter { get { return m_Center.x == 0 && m_Center.y == 0 && m_Center.z == 0 ? transform.position : transform.TransformPoint(m_Center); } }
 		internal override float worldRadius
 		{
 			get { var s = transform.lossyScale; return m_Radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); }

@@ -11,16 +11,19 @@ namespace UnityEngine
 		[SerializeField] Vector3 m_LocalScale = Vector3.one;
 		Transform m_Parent;
 		internal readonly List<Transform> children = new List<Transform>();
-		// World values are cached until any transform in the world changes.
-		static int version;
-		int cachedVersion = -1;
+		// World values are cached until this transform or an ancestor changes (a clean one has clean ancestors).
+		bool dirty = true;
 		Vector3 cachedPosition, cachedScale;
 		Quaternion cachedRotation;
 
-		void Changed() { version++; }
+		void Changed()
+		{
+			dirty = true;
+			foreach (var c in children) if (!c.dirty) c.Changed();
+		}
 		void Cache()
 		{
-			if (cachedVersion == version) return;
+			if (!dirty) return;
 			if (m_Parent == null) { cachedPosition = m_LocalPosition; cachedRotation = m_LocalRotation; cachedScale = m_LocalScale; }
 			else
 			{
@@ -28,7 +31,7 @@ namespace UnityEngine
 				cachedRotation = m_Parent.rotation * m_LocalRotation;
 				cachedScale = Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 			}
-			cachedVersion = version;
+			dirty = false;
 		}
 
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; Changed(); } }
