@@ -28,7 +28,8 @@ public class SkillCannon : Skill {
     }
 
     protected override void OnActivate() {
-
+        snake.head.scale = snake.scale * GameManager.instance.maxScale;
+        snake.head.transform.localScale = new Vector3(snake.head.scale, snake.head.scale, 1);
     }
 
     protected override void OnDeactivate() {
