@@ -32,6 +32,7 @@ namespace Host
 			var manager = Root("GameManager", typeof(AudioSource), typeof(GameManager)).GetComponent<GameManager>();
 			manager.debug = debug;
 			manager.canRevive = true;
+			manager.baseCannonCount = 1;
 			manager.snakePrefab = Prefabs.all["Snake"];
 			manager.namePrefab = Prefabs.all["Name"];
 			manager.skinItemPrefab = Prefabs.all["SkinItem"];

@@ -154,7 +154,7 @@ public class GameplayTests
 	public void ComputerSnakesHaveUniqueNamesSkinsAndSkillsChaseFoodAndDefendAfterRepeatedEvasions()
 	{
 		Run(() => {
-			Game(5, m => { m.baseCannonCount = 1; m.baseSmartCount = 8; m.probeDistance = 6; });
+			Game(5, m => { m.baseSmartCount = 8; m.probeDistance = 6; });
 			var ai = Snakes().Where(x => !x.isPlayer).OrderByDescending(x => x.gameObject.layer).ToArray();
 			Assert.Equal(GameManager.instance.maxSnakes - 1, ai.Length);
 			Assert.Equal(ai.Length, ai.Select(x => x.name).Distinct().Count());
