@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.Text.RegularExpressions;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,13 +7,6 @@ using static Launch;
 
 public class HomeTests
 {
-	// The remote config arrives in real time; frames run until it and the ads are in.
-	internal static void Until(Func<bool> done)
-	{
-		for (var t = Stopwatch.StartNew(); !done() && t.ElapsedMilliseconds < 15000;) { Player.Frame(); Thread.Sleep(2); }
-		Assert.True(done());
-	}
-
 	static void Home(params string[] args)
 	{
 		Start(args);

@@ -61,6 +61,13 @@ public static class Launch
 		foreach (var c in commands) Host.Program.Run(c);
 	}
 
+	// Runs frames (at most ten simulated seconds) until done holds.
+	public static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 600 && !done(); i++) Player.Frame();
+		Assert.True(done());
+	}
+
 	public static string Screen()
 	{
 		var before = Player.Log;

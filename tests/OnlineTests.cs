@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,13 +11,6 @@ using static Launch;
 
 public class OnlineTests
 {
-	// Runs frames while real time passes for the HTTP requests, until cond holds.
-	static void Until(Func<bool> cond)
-	{
-		for (int i = 0; i < 500 && !cond(); i++) { Thread.Sleep(20); Player.Frame(); }
-		Assert.True(cond());
-	}
-
 	static GameObject Find(string path) { return GameObject.Find(path); }
 
 	static int Count(StringWriter log, string text) { return Regex.Matches(log.ToString(), Regex.Escape(text)).Count; }

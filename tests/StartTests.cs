@@ -55,7 +55,7 @@ public class StartTests
 		Run(() => {
 			var log = Start("--seed", "1", "--debug");
 			Do("wait 2.5");
-			HomeTests.Until(() => EzAds.IsRewardedVideoLoaded());
+			Until(() => EzAds.IsRewardedVideoLoaded());
 			var gm = GameManager.instance;
 			gm.SwitchScene("Game");
 			gm.LoadScene("Home");
