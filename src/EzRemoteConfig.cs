@@ -41,8 +41,6 @@ public static class EzRemoteConfig {
 		} else {
 			Debug.LogWarning("Remote config offline: " + www.error);
 		}
-		adShowInterval = Mathf.Max(1, adShowInterval);
-		promoInterval = Mathf.Max(1, promoInterval);
 		if (callback != null) {
 			callback();
 		}
