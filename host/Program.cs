@@ -132,7 +132,7 @@ namespace Host
 			if (go.GetComponent<Scrollbar>() is Scrollbar bar) line += " [scrollbar " + bar.value.ToString("0.00", CultureInfo.InvariantCulture) + "]";
 			if (go.GetComponent<Image>() is Image image)
 				line += " [image " + Name(image.color) + (image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : "")
-					+ (image.sprite != null ? " " + image.sprite.name : "") + "]";
+					+ (image.sprite != null && image.sprite.name != "" ? " " + image.sprite.name : "") + "]";
 			if (line != "") Player.Log.WriteLine(path + ":" + line);
 			foreach (Transform child in t) Show(child, path + "/" + child.name);
 		}

@@ -7,18 +7,15 @@ using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { OSXEditor = 0, IPhonePlayer = 8, Android = 11 }
 
-	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+	public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41 }
 
 	public enum Space { World = 0, Self = 1 }
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow
+		None = 0, Space = 32
 	}
 
 	public static class Application
@@ -56,17 +53,11 @@ namespace UnityEngine
 	{
 		class Logger : ILogger { public bool logEnabled { get; set; } = true; }
 		public static ILogger logger { get; } = new Logger();
-		public static ILogger unityLogger { get { return logger; } }
 
 		static void Write(string prefix, object message) { if (logger.logEnabled) Player.Log.WriteLine(prefix + (message ?? "Null")); }
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogException(Exception exception) { Write("Error: ", exception); }
 	}
 
 	public static class Input

@@ -398,8 +398,6 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float realtimeSinceStartup { get { return time; } }
-		public static float unscaledDeltaTime { get { return 1f / 60; } }
-		public static int frameCount { get { return Engine.frame; } }
 		internal static void Set(double now, float delta) { time = (float)now; deltaTime = delta; }
 	}
 

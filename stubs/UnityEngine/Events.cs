@@ -72,8 +72,6 @@ namespace UnityEngine.Events
 	{
 		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
-		public int GetPersistentEventCount() { return m_PersistentCalls == null ? 0 : m_PersistentCalls.Count; }
-
 		internal void AddPersistent(Object target, string method, object argument)
 		{
 			var call = new PersistentCall { m_Target = target, m_MethodName = method, m_Argument = "", m_ArgumentType = "" };
@@ -99,8 +97,6 @@ namespace UnityEngine.Events
 		List<UnityAction> calls;
 
 		public void AddListener(UnityAction call) { (calls ?? (calls = new List<UnityAction>())).Add(call); }
-		public void RemoveListener(UnityAction call) { if (calls != null) calls.Remove(call); }
-		public void RemoveAllListeners() { calls = null; }
 		public void Invoke()
 		{
 			InvokePersistent(null);
@@ -114,8 +110,6 @@ namespace UnityEngine.Events
 		List<UnityAction<T0>> calls;
 
 		public void AddListener(UnityAction<T0> call) { (calls ?? (calls = new List<UnityAction<T0>>())).Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { if (calls != null) calls.Remove(call); }
-		public void RemoveAllListeners() { calls = null; }
 		public void Invoke(T0 arg0)
 		{
 			InvokePersistent(new object[] { arg0 });

@@ -22,7 +22,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Material(string name) { this.name = name; }
-		public Material(Material source) { name = source.name; }
 	}
 
 	public class Renderer : Component
@@ -31,7 +30,6 @@ namespace UnityEngine
 		[SerializeField] Material m_Material;
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public Material material { get { return m_Material; } set { m_Material = value; } }
-		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -58,12 +56,10 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 		Sprite() { }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot };
+			return new Sprite { texture = texture };
 		}
 	}
 
@@ -85,7 +81,6 @@ namespace UnityEngine
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
 
-		public void Play() { PlayOneShot(m_Clip); }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{

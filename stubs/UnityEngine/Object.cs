@@ -110,7 +110,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { foreach (var c in components) if (c is T t && !c.destroyed) return t; return default(T); }
 		public Component GetComponent(Type type) { foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
-		public Component GetComponent(string type) { foreach (var c in components) if (c.GetType().Name == type && !c.destroyed) return c; return null; }
 		public T[] GetComponents<T>() { var list = new List<T>(); foreach (var c in components) if (c is T t && !c.destroyed) list.Add(t); return list.ToArray(); }
 		public T GetComponentInChildren<T>()
 		{
@@ -185,9 +184,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.owner == this); }
 		public void Invoke(string methodName, float time) { var self = this; Engine.Later(time, () => { if (self != null) Engine.Call(self, methodName, null, false); }, this); }
-		public void CancelInvoke() { Engine.later.RemoveAll(l => l.owner == this); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 		[SerializeField] bool m_IsTrigger;
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 		internal bool active { get { return m_Enabled && !destroyed && gameObject.activeInHierarchy; } }
 		internal virtual Vector3 worldCenter { get { return transform.position; } }
 		internal virtual float worldRadius { get { return 0; } }
@@ -30,12 +29,7 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		[SerializeField] bool m_IsKinematic;
-		[SerializeField] bool m_UseGravity;
 		public Vector3 velocity { get; set; }
-		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
-		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 	}
 
@@ -66,7 +60,7 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			foreach (var rb in Engine.rigidbodies.ToArray())
-				if (!rb.destroyed && rb.gameObject.activeInHierarchy && !rb.isKinematic)
+				if (!rb.destroyed && rb.gameObject.activeInHierarchy)
 					rb.transform.position += rb.velocity * Time.fixedDeltaTime;
 			var now = new HashSet<long>();
 			var enters = new List<Collider[]>();

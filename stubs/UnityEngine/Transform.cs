@@ -65,12 +65,10 @@ namespace UnityEngine
 			if (relativeTo == Space.Self) localRotation = m_LocalRotation * Quaternion.Euler(eulers);
 			else rotation = Quaternion.Euler(eulers) * rotation;
 		}
-		public void Translate(Vector3 translation) { position += rotation * translation; }
 
 		public Transform parent { get { return m_Parent; } set { SetParent(value); } }
 		public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
 		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public void SetParent(Transform p) { SetParent(p, true); }

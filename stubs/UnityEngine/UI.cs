@@ -48,14 +48,7 @@ namespace UnityEngine.UI
 
 	public class Scrollbar : Selectable
 	{
-		[Serializable] public class ScrollEvent : UnityEvent<float> { }
 		[SerializeField] float m_Value;
-		[SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
-		public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public float value
-		{
-			get { return m_Value; }
-			set { float v = Mathf.Clamp01(value); if (v == m_Value) return; m_Value = v; m_OnValueChanged.Invoke(v); }
-		}
+		public float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
 	}
 }
