@@ -7,30 +7,10 @@ namespace UnityEngine
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public static Vector2 zero => new Vector2(0, 0);
-		public static Vector2 one => new Vector2(1, 1);
-		public static Vector2 right => new Vector2(1, 0);
-		public static Vector2 up => new Vector2(0, 1);
 		public float sqrMagnitude => x * x + y * y;
 		public float magnitude => (float)Math.Sqrt(sqrMagnitude);
-		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-		public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-		public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
-		public override bool Equals(object o) => o is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
-		public override int GetHashCode() => HashCode.Combine(x, y);
 		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-		public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-		public static float Angle(Vector2 from, Vector2 to) => Mathf.AngleOf(Dot(from, to), from.sqrMagnitude * to.sqrMagnitude);
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1})");
 	}
 
 	public struct Vector3
@@ -41,35 +21,26 @@ namespace UnityEngine
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 right => new Vector3(1, 0, 0);
-		public static Vector3 left => new Vector3(-1, 0, 0);
 		public static Vector3 up => new Vector3(0, 1, 0);
-		public static Vector3 down => new Vector3(0, -1, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
-		public static Vector3 back => new Vector3(0, 0, -1);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public override bool Equals(object o) => o is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
 		public override int GetHashCode() => HashCode.Combine(x, y, z);
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-		public static float Angle(Vector3 from, Vector3 to) => Mathf.AngleOf(Dot(from, to), from.sqrMagnitude * to.sqrMagnitude);
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
-		public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
 		{
 			Vector3 to = target - current;
@@ -113,11 +84,6 @@ namespace UnityEngine
 				(xy + wz) * p.x + (1 - (xx + zz)) * p.y + (yz - wx) * p.z,
 				(xz - wy) * p.x + (yz + wx) * p.y + (1 - (xx + yy)) * p.z);
 		}
-		static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-		public override bool Equals(object o) => o is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-		public override int GetHashCode() => HashCode.Combine(x, y, z, w);
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
@@ -125,11 +91,6 @@ namespace UnityEngine
 			double h = angle * Math.PI / 360;
 			Vector3 v = axis.normalized * (float)Math.Sin(h);
 			return new Quaternion(v.x, v.y, v.z, (float)Math.Cos(h));
-		}
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0 : (float)(Math.Acos(d) * 2 * 180 / Math.PI);
 		}
 		public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
@@ -143,7 +104,6 @@ namespace UnityEngine
 				else { ey = Math.Atan2(-2.0 * (x * z - w * y), 1 - 2.0 * (y * y + z * z)); ez = 0; }
 				return new Vector3(Deg(ex), Deg(ey), Deg(ez));
 			}
-			set { this = Euler(value); }
 		}
 		static float Deg(double r)
 		{
@@ -156,44 +116,27 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI, Deg2Rad = PI / 180f, Rad2Deg = 57.29578f;
-		public const float Epsilon = float.Epsilon, Infinity = float.PositiveInfinity;
-		internal static float AngleOf(float dot, float sqProduct)
-		{
-			float d = (float)Math.Sqrt(sqProduct);
-			return d < 1e-15f ? 0 : (float)Math.Acos(Clamp(dot / d, -1, 1)) * Rad2Deg;
-		}
+		public const float Epsilon = float.Epsilon;
 		public static float Abs(float f) => Math.Abs(f);
-		public static int Abs(int i) => Math.Abs(i);
-		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Max(float a, float b) => a > b ? a : b;
-		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-		public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0;
-		public static float MoveTowards(float current, float target, float maxDelta) =>
-			Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
 		public static float DeltaAngle(float current, float target)
 		{
 			float d = Repeat(target - current, 360);
 			return d > 180 ? d - 360 : d;
 		}
 		public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0, length);
-		public static float PingPong(float t, float length) => length - Abs(Repeat(t, length * 2) - length);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Tan(float f) => (float)Math.Tan(f);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 		public static float Sign(float f) => f >= 0 ? 1 : -1;
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
-		public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8);
 	}
 
 	public struct Color
@@ -203,12 +146,7 @@ namespace UnityEngine
 		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color white => new Color(1, 1, 1);
 		public static Color black => new Color(0, 0, 0);
-		public static Color clear => new Color(0, 0, 0, 0);
-		public static Color red => new Color(1, 0, 0);
-		public static Color green => new Color(0, 1, 0);
-		public static Color blue => new Color(0, 0, 1);
 		public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f);
 		public static bool operator ==(Color p, Color q)
 		{
 			float dr = p.r - q.r, dg = p.g - q.g, db = p.b - q.b, da = p.a - q.a;
