@@ -9,7 +9,7 @@ public class GameOverTests
 {
 	internal static Snake P => GameController.GetInstance().player;
 
-	// Ads start at once, not when the offline config fetch fails in real time.
+	// Ads start at once instead of after the config fetch.
 	internal static System.IO.StringWriter Begin(params string[] args)
 	{
 		var log = Start(args.Concat(new[] { "--seed", "1" }).ToArray());
