@@ -15,12 +15,9 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(string name, byte[] bytes) { this.name = name; data = bytes; }
 		public byte[] bytes { get { return data; } }
 		public string text { get { return new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd(); } }
-		public override string ToString() { return text; }
 	}
 
 	public static class Resources
@@ -45,7 +42,6 @@ namespace UnityEngine
 
 		static string Folder(string path) { int i = path.LastIndexOf('/'); return i < 0 ? "" : path.Substring(0, i); }
 
-		public static Object Load(string path) { return Load<Object>(path); }
 		public static T Load<T>(string path) where T : Object
 		{
 			path = path.Trim('/');
@@ -96,8 +92,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static bool HasKey(string key) { return Prefs().ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Prefs().Remove(key)) Save(); }
-		public static void DeleteAll() { Prefs().Clear(); Save(); }
 
 		public static void Save()
 		{
@@ -208,7 +202,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		// http_proxy is read when the first request is made, so a run can point the game at the backend stand-in.
 		static readonly HttpClient client = Client();
@@ -254,6 +248,5 @@ namespace UnityEngine
 			done = true;
 		}
 
-		public void Dispose() { }
 	}
 }
