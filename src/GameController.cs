@@ -15,6 +15,7 @@ public class GameController : MonoBehaviour {
         // without a clear-space check.
         player = Snake.Create(snakeParent, GameManager.instance.playerName, GameManager.instance.playerSkin, GameManager.instance.playerSkill.name, GameManager.instance.RandomPosition, true, true);
         snakes.Add(player);
+        SkillButton.GetInstance().UpdateIcon(GameManager.instance.playerSkillId);
         GameManager.instance.OnGameStart();
     }
 	

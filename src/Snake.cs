@@ -356,10 +356,10 @@ public class Snake : MonoBehaviour
         }
         body.Recycle();
 
-        // Undoes one IncreaseBody step: the insertion point goes back to the predecessor and the
-        // index steps back by one with wraparound.
-        increasePrvBodies[increaseBodyIndex] = prevBody;
+        // Undoes one IncreaseBody step: the index steps back by one with wraparound and the
+        // insertion point there goes back to the predecessor.
         increaseBodyIndex = (increaseBodyIndex - 1 + increaseBodyMax) % increaseBodyMax;
+        increasePrvBodies[increaseBodyIndex] = prevBody;
     }
 
     void UpdateScale()

@@ -208,13 +208,40 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void SkillButtonShowsTheSentSkillsIcon()
+	public void SkillButtonShowsThePlayersSkillAtGameStart()
 	{
 		Run(() => {
-			Game(7);
-			Do("send Canvas/SkillButton UpdateIcon 2");
-			Assert.Same(GameManager.instance.skillConfigs[2].icon, GameObject.Find("Canvas/SkillButton").GetComponent<Image>().sprite);
-			Assert.Contains("Canvas/SkillButton: [image white SkillSneakIcon]", Screen());
+			Game(7, m => m.playerSkillId = 1);
+			Assert.Contains("Canvas/SkillButton: [image white SkillCannonIcon]", Screen());
+		});
+	}
+
+	// Skin_Zebra grows at two points: a shrink must hand its growth point back to the segment before.
+	[Fact]
+	public void GrowthAfterAShrinkOnTwoGrowthPointsKeepsOneChain()
+	{
+		Run(() => {
+			Start("--seed", "9");
+			Do("wait 2.5");
+			var m = GameManager.instance;
+			m.playerOnly = true;
+			m.skillConsumeInterval = 0.1f;
+			m.GainCoins(1000);
+			Do("drag Canvas/SkinScrollView/Scrollbar 1", "wait 1", "click Canvas/SkinScrollView/UseButton", "click Canvas/SkinScrollView/UseButton", "wait 1");
+			var s = GameController.GetInstance().player;
+			Assert.Equal("Skin_Zebra", s.skin.name);
+			Inward(s);
+			for (int i = 0; i < 3; i++) s.Grow(100);
+			int grown = s.length;
+			Do("press Skill");
+			Until(() => s.length == grown - 1);
+			Do("release Skill");
+			for (int i = 0; i < 2; i++) s.Grow(100);
+			Do("wait 0.5");
+			int chain = 0;
+			for (Body b = s.head.nextBody; b != null; b = b.nextBody) chain++;
+			Assert.Equal(s.length, chain);
+			Assert.Empty(Player.Errors);
 		});
 	}
 
