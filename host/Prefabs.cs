@@ -75,6 +75,7 @@ namespace Host
 		{
 			var head = Segment<Head>("Head", Model("HeadModel"));
 			head.gameObject.AddComponent<Rigidbody>();
+			head.GetComponent<SphereCollider>().isTrigger = true;
 			var body = Segment<Body>("Body", Model("BodyModel"));
 			var stripe = Segment<Body>("BodyStripe", Model("StripeModel"));
 			var dot = Segment<Body>("BodyDot", Model("DotModel"));

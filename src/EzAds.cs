@@ -13,7 +13,7 @@ public static class EzAds {
 
 	public static void Initialize(int rewardAmount, bool useMobvista) {
 		EzAds.rewardAmount = rewardAmount;
-		if (!useMobvista || rewardVideo != null) {
+		if (!useMobvista) {
 			return;
 		}
 		MVUnity.InitMVSDKInUnity(appId, apiKey, Application.identifier);

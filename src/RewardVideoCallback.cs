@@ -80,9 +80,9 @@ public class RewardVideoCallback : MonoBehaviour
         EzAnalytics.LogEvent("Mobvista_RewardedVideo", "Load", "Success");
     }
 
-    void onVideoLoadFail(string message, string error)
+    void onVideoLoadFail(string error)
     {
-        Debug.Log("Mobvista video ad fail:" + message + ", error:" + error);
+        Debug.Log("Mobvista video ad fail, error:" + error);
         EzAnalytics.LogEvent("Mobvista_RewardedVideo", "Load", "Fail");
     }
 

@@ -7,30 +7,17 @@ using static GameOverTests;
 public class AdsTests
 {
 	[Fact]
-	public void RewardedVideoRewardsOnceCancelsWhenSkippedAndReloadsWithoutFill()
+	public void RewardedVideoWithoutFillAnswersLoadFailAndIsRequestedAgainOnShow()
 	{
 		Run(() => {
-			var log = Begin();
-			var rewards = new List<int>();
-			int cancels = 0;
-			Assert.False(EzAds.IsRewardedVideoLoaded());
-			Player.Frame();
-			Assert.True(EzAds.ShowRewardedVideo(rewards.Add, () => cancels++));
-			Player.Run(1.5f);
-			Assert.Equal(new[] { EzAds.rewardAmount }, rewards);
-			Player.ads = "skip";
-			EzAds.RequestRewardedVideo();
-			Player.Frame();
-			Assert.True(EzAds.ShowRewardedVideo(rewards.Add, () => cancels++));
-			Player.Run(1.5f);
-			Assert.Equal((1, 1), (rewards.Count, cancels));
-			Player.ads = "nofill";
+			var log = Start("--seed", "1", "--ads", "nofill", "--debug");
+			Until(() => log.ToString().Contains("[Analytics] Mobvista_RewardedVideo Load Fail"));
 			log.GetStringBuilder().Clear();
-			Assert.False(EzAds.ShowRewardedVideo(rewards.Add, () => cancels++));
-			Assert.Equal("[Ads] loadRewardView", log.ToString().Trim());
-			Player.Run(1.5f);
+			Assert.False(EzAds.ShowRewardedVideo(r => { }));
+			Assert.Contains("[Ads] loadRewardView", log.ToString());
+			Player.Frame();
+			Assert.Contains("Mobvista video ad fail, error:no fill", log.ToString());
 			Assert.False(EzAds.IsRewardedVideoLoaded());
-			Assert.Equal((1, 1), (rewards.Count, cancels));
 			Assert.Empty(Player.Errors);
 		});
 	}

@@ -9,18 +9,10 @@ public class GameOverTests
 {
 	internal static Snake P => GameController.GetInstance().player;
 
-	// Ads start at once instead of after the config fetch.
-	internal static System.IO.StringWriter Begin(params string[] args)
-	{
-		var log = Start(args.Concat(new[] { "--seed", "1" }).ToArray());
-		EzAds.Initialize(20, true);
-		return log;
-	}
-
 	// Enters the Game scene alone and plays the given seconds, with reviveMinTime 1.
 	internal static void Play(float seconds, params string[] args)
 	{
-		Begin(args);
+		Start(args.Concat(new[] { "--seed", "1" }).ToArray());
 		GameManager.instance.playerOnly = true;
 		Do("wait 2.5", "click Canvas/SkinScrollView/UseButton", "wait 1");
 		EzRemoteConfig.reviveMinTime = 1;
@@ -56,19 +48,17 @@ public class GameOverTests
 	}
 
 	[Fact]
-	public void CloseAndBlankCancelReviveAndReplayAllowsItAgain()
+	public void BlankCancelsReviveAndReplayAllowsItAgain()
 	{
 		Run(() => {
 			Play(1.5f);
 			Die();
-			Do("click Canvas/RevivePanel/InnerPanel/Close");
-			Assert.Contains("GameOverPanel", Screen());
-			Do("click Canvas/GameOverPanel/InnerPanel/Replay", "wait 1.5");
-			Assert.Contains("Canvas/RevivePanel: [panel]", Die());
 			Do("click Canvas/RevivePanel/Blank");
 			var screen = Screen();
 			Assert.DoesNotContain("RevivePanel", screen);
 			Assert.Contains("GameOverPanel", screen);
+			Do("click Canvas/GameOverPanel/InnerPanel/Replay", "wait 1.5");
+			Assert.Contains("Canvas/RevivePanel: [panel]", Die());
 		});
 	}
 

@@ -259,7 +259,7 @@ public class GameplayTests
 		});
 	}
 
-	// Also the performance run: a minute of a full arena as it is.
+	// A minute of a full arena as it is.
 	[Fact]
 	public void AMinuteOfAFullArenaRunsCleanComputerSnakesKeepOffTheBorderAndTheDeadAreRebornAtClearPoints()
 	{

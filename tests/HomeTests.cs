@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -118,6 +119,8 @@ public class HomeTests
 	{
 		Run(() => {
 			Home("--seed", "1");
+			Assert.Equal("Blue,Owned,Gold,2000,Green,Owned,Orange,500,Purple,300,Rainbow,800,Red,100,Yellow,200,Zebra,1000",
+				string.Join(",", Regex.Matches(Screen(), "skin Skin_(\\w+)|Cost/Text: \"(\\w+)\"").Select(m => m.Groups[1].Value + m.Groups[2].Value)));
 			Assert.True(PlayerPrefs.GetInt("Skin_Green") > 0);
 			Do("drag Canvas/SkinScrollView/Scrollbar 0.7", "wait 1");
 			Assert.Contains("[scrollbar 0.75]", Screen());

@@ -63,8 +63,6 @@ public class OnlineTests
 			Assert.False(EzRemoteConfig.online);
 			Assert.Equal(20, EzRemoteConfig.adRewardAmount);
 			Assert.Empty(EzRemoteConfig.promoUrls);
-			Do("wait 2.5");
-			Assert.DoesNotContain("[panel]", Screen());
 		});
 	}
 

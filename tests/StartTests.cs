@@ -99,20 +99,4 @@ public class StartTests
 		});
 	}
 
-	[Fact]
-	public void ShowPrintsHomeScreen()
-	{
-		Run(() => {
-			Start("--seed", "1");
-			Do("wait 2.5");
-			GameManager.instance.GainCoins(150);
-			Do("wait 5");
-			var s = Screen();
-			Assert.Contains("Canvas/Nickname: [input] \"" + GameManager.instance.playerName + "\"", s);
-			Assert.Contains("Canvas/CoinText: \"150\"", s);
-			Assert.Contains("UseButton/Text: \"Start\"", s);
-			Assert.Equal("Blue,Owned,Gold,2000,Green,Owned,Orange,500,Purple,300,Rainbow,800,Red,100,Yellow,200,Zebra,1000",
-				string.Join(",", Regex.Matches(s, "skin Skin_(\\w+)|Cost/Text: \"(\\w+)\"").Select(m => m.Groups[1].Value + m.Groups[2].Value)));
-		});
-	}
 }

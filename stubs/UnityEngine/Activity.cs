@@ -25,7 +25,8 @@ namespace UnityEngine
 		void loadRewardView()
 		{
 			Print("Ads", "loadRewardView");
-			if (Player.ads != "nofill") Engine.Later(0, () => { videoLoaded = true; Send("rewardwallBridge", "onVideoLoadSuccess", ""); });
+			if (Player.ads == "nofill") Engine.Later(0, () => Send("rewardwallBridge", "onVideoLoadFail", "no fill"));
+			else Engine.Later(0, () => { videoLoaded = true; Send("rewardwallBridge", "onVideoLoadSuccess", ""); });
 		}
 
 		void showRewardView(string rewardId, string userId)

@@ -9,7 +9,6 @@ namespace UnityStandardAssets.CrossPlatformInput
 		static readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
 
 		public static float GetAxis(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
-		public static bool GetButton(string name) { return held.Contains(name); }
 		public static bool GetButtonDown(string name) { return down.Contains(name); }
 		public static bool GetButtonUp(string name) { return up.Contains(name); }
 

@@ -75,9 +75,7 @@ namespace UnityEngine
 			using (var doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
 				foreach (var p in doc.RootElement.EnumerateObject())
 				{
-					string raw = p.Value.GetRawText();
-					prefs[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString()
-						: raw.IndexOfAny(new[] { '.', 'e', 'E' }) >= 0 || !p.Value.TryGetInt32(out int i) ? (object)p.Value.GetSingle() : i;
+					prefs[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : (object)p.Value.GetInt32();
 				}
 			return prefs;
 		}
@@ -86,10 +84,8 @@ namespace UnityEngine
 		static void Set(string key, object value) { Prefs()[key] = value; Save(); }
 
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static bool HasKey(string key) { return Prefs().ContainsKey(key); }
 
@@ -100,12 +96,7 @@ namespace UnityEngine
 			{
 				if (sb.Length > 1) sb.Append(',');
 				sb.Append(JsonSerializer.Serialize(p.Key)).Append(':');
-				if (p.Value is float f)
-				{
-					string s = f.ToString("R", CultureInfo.InvariantCulture);
-					sb.Append(s).Append(s.IndexOfAny(new[] { '.', 'E' }) < 0 ? ".0" : "");
-				}
-				else sb.Append(p.Value is string str ? JsonSerializer.Serialize(str) : p.Value.ToString());
+				sb.Append(p.Value is string str ? JsonSerializer.Serialize(str) : p.Value.ToString());
 			}
 			File.WriteAllText(FilePath, sb.Append('}').ToString());
 		}
@@ -218,7 +209,6 @@ namespace UnityEngine
 		string err = "";
 
 		public string url { get; private set; }
-		public bool isDone { get { return done; } }
 		public byte[] bytes { get { return data; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(data) : ""; } }
 		public string error { get { return done ? err : null; } }

@@ -63,7 +63,6 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		internal static void Press(KeyCode key) { if (held.Add(key)) down.Add(key); }
@@ -71,7 +70,7 @@ namespace UnityEngine
 		internal static void EndFrame() { down.Clear(); up.Clear(); }
 	}
 
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		readonly object target;
 		readonly string className;
@@ -84,7 +83,6 @@ namespace UnityEngine
 			object value = className == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity" ? new AndroidJavaObject(Activity.current) : null;
 			return value is T t ? t : default(T);
 		}
-		public void Dispose() { }
 
 		object Invoke(string name, object[] args)
 		{

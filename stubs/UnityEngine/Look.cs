@@ -26,9 +26,7 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		[SerializeField] bool m_Enabled = true;
 		[SerializeField] Material m_Material;
-		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public Material material { get { return m_Material; } set { m_Material = value; } }
 	}
 
@@ -55,12 +53,8 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
 		Sprite() { }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-		{
-			return new Sprite { texture = texture };
-		}
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
 	}
 
 	public class TextMesh : Component
@@ -76,12 +70,9 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		[SerializeField] AudioClip m_Clip;
 		[SerializeField] bool m_Mute;
-		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
 
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			if (clip != null && !m_Mute && isActiveAndEnabled) Player.Log.WriteLine("[Sound] " + clip.name);

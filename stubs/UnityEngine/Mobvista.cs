@@ -3,10 +3,9 @@ using System;
 
 namespace AssemblyCSharpMVpass
 {
-	public enum MVAdCategory { MVAD_CATEGORY_ALL = 0, MVAD_CATEGORY_GAME = 1, MVAD_CATEGORY_APP = 2 }
+	public enum MVAdCategory { MVAD_CATEGORY_ALL = 0 }
 
-	[Serializable]
-	public class MVTemplate { public int templateType; public int adsNum; }
+	public class MVTemplate { }
 
 	[AttributeUsage(AttributeTargets.Method)]
 	public class MonoPInvokeCallbackAttribute : Attribute { public MonoPInvokeCallbackAttribute(Type t) { } }

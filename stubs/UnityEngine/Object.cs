@@ -28,13 +28,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			T clone = Instantiate(original);
-			(clone is GameObject g ? g.transform : ((Component)(Object)clone).transform).SetParent(parent, worldPositionStays);
-			return clone;
-		}
 		public static Object Instantiate(Object original)
 		{
 			if (original is GameObject go) return Engine.Clone(go, null);
@@ -109,7 +102,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { foreach (var c in components) if (c is T t && !c.destroyed) return t; return default(T); }
-		public Component GetComponent(Type type) { foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
 		public T[] GetComponents<T>() { var list = new List<T>(); foreach (var c in components) if (c is T t && !c.destroyed) list.Add(t); return list.ToArray(); }
 		public T GetComponentInChildren<T>()
 		{
@@ -168,7 +160,6 @@ namespace UnityEngine
 		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 		public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public void SendMessage(string methodName, object value = null) { m_GameObject.SendMessage(methodName, value); }

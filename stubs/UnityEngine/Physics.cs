@@ -35,8 +35,6 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		public int value;
-		public static implicit operator int(LayerMask mask) { return mask.value; }
 		public static int NameToLayer(string layerName) { int l; return Player.layers.TryGetValue(layerName, out l) ? l : -1; }
 		public static int GetMask(params string[] layerNames)
 		{
@@ -56,7 +54,7 @@ namespace UnityEngine
 			return (a.worldCenter - b.worldCenter).sqrMagnitude <= r * r;
 		}
 
-		// Moves every active rigidbody, then sends OnTriggerEnter to both objects of each pair that starts to overlap.
+		// Moves every active rigidbody, then sends OnTriggerEnter to both objects of each pair with a trigger that starts to overlap.
 		internal static void Step()
 		{
 			foreach (var rb in Engine.rigidbodies.ToArray())
@@ -72,7 +70,7 @@ namespace UnityEngine
 					if (!own.active) continue;
 					foreach (var other in Engine.colliders)
 					{
-						if (other.gameObject == rb.gameObject || !other.active || !Overlap(own, other)) continue;
+						if (other.gameObject == rb.gameObject || !other.active || !own.isTrigger && !other.isTrigger || !Overlap(own, other)) continue;
 						int a = own.GetInstanceID(), b = other.GetInstanceID();
 						long key = a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;
 						if (now.Add(key) && !touching.Contains(key)) enters.Add(new[] { own, other });

@@ -23,6 +23,6 @@ namespace UnityEngine
 		public static void ReleaseButton(string name) { CrossPlatformInputManager.Release(name); }
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 		public static void ReleaseKey(KeyCode key) { Input.Release(key); }
-		public static void AddPersistentListener(UnityEventBase ev, Object target, string method, object argument = null) { ev.AddPersistent(target, method, argument); }
+		public static void AddPersistentListener(UnityEventBase ev, Object target, string method) { ev.AddPersistent(target, method); }
 	}
 }

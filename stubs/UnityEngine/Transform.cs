@@ -59,12 +59,7 @@ namespace UnityEngine
 			return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 		}
 
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			if (relativeTo == Space.Self) localRotation = m_LocalRotation * Quaternion.Euler(eulers);
-			else rotation = Quaternion.Euler(eulers) * rotation;
-		}
+		public void Rotate(Vector3 eulers) { localRotation = m_LocalRotation * Quaternion.Euler(eulers); }
 
 		public Transform parent { get { return m_Parent; } set { SetParent(value); } }
 		public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }

@@ -6,13 +6,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType
-	{
-		easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeInQuart, easeOutQuart, easeInOutQuart,
-		easeInQuint, easeOutQuint, easeInOutQuint, easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo,
-		easeInCirc, easeOutCirc, easeInOutCirc, linear, spring, easeInBounce, easeOutBounce, easeInOutBounce, easeInBack, easeOutBack,
-		easeInOutBack, easeInElastic, easeOutElastic, easeInOutElastic, punch
-	}
+	public enum EaseType { linear }
 	public enum LoopType { none, loop, pingPong }
 
 	static readonly List<iTween> all = new List<iTween>();
@@ -20,7 +14,6 @@ public class iTween : MonoBehaviour
 	public string type, method;
 	Hashtable args;
 	float time = 1f, delay, wait, running, percentage, lastEase;
-	EaseType ease = EaseType.easeOutExpo;
 	LoopType loop;
 	bool begun, reverse, paused, done, local, vector;
 	Space space = Space.Self;
@@ -38,7 +31,6 @@ public class iTween : MonoBehaviour
 	public static void MoveBy(GameObject target, Hashtable args) { Launch(target, args, "move", "by"); }
 	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, "value", "to"); }
 
-	public static void Stop(GameObject target) { Stop(target, ""); }
 	public static void Stop(GameObject target, string type) { foreach (var t in Matching(target, type)) { t.done = true; Destroy(t); } }
 	public static void Pause(GameObject target, string type) { foreach (var t in Matching(target, type)) t.paused = true; }
 	public static void Resume(GameObject target, string type) { foreach (var t in Matching(target, type)) t.paused = false; }
@@ -57,8 +49,7 @@ public class iTween : MonoBehaviour
 		t.args = args = args ?? new Hashtable();
 		if (args["time"] != null) t.time = Convert.ToSingle(args["time"]);
 		if (args["delay"] != null) t.wait = t.delay = Convert.ToSingle(args["delay"]);
-		if (args["easetype"] != null) t.ease = args["easetype"] is string e ? (EaseType)Enum.Parse(typeof(EaseType), e, true) : (EaseType)args["easetype"];
-		if (args["looptype"] != null) t.loop = args["looptype"] is string l ? (LoopType)Enum.Parse(typeof(LoopType), l, true) : (LoopType)args["looptype"];
+		if (args["looptype"] != null) t.loop = (LoopType)args["looptype"];
 		if (args["islocal"] != null) t.local = (bool)args["islocal"];
 		if (args["space"] != null) t.space = (Space)args["space"];
 		all.Add(t);
@@ -67,9 +58,6 @@ public class iTween : MonoBehaviour
 	void Begin()
 	{
 		begun = true;
-		if (type != "value")
-			foreach (var other in Matching(gameObject, type))
-				if (other != this && other.begun && other.method == method) { other.done = true; Destroy(other); }
 		if (type == "value")
 		{
 			vector = args["from"] is Vector3 || args["to"] is Vector3;
@@ -79,7 +67,7 @@ public class iTween : MonoBehaviour
 		else if (method == "to")
 		{
 			fromV = local ? transform.localPosition : transform.position;
-			toV = args["position"] is Transform p ? p.position : (Vector3)args["position"];
+			toV = (Vector3)args["position"];
 		}
 		else toV = (Vector3)args["amount"];
 	}
@@ -117,7 +105,7 @@ public class iTween : MonoBehaviour
 
 	void Apply()
 	{
-		float e = Ease(Mathf.Clamp01(percentage));
+		float e = Mathf.Clamp01(percentage);
 		if (type == "value") current = vector ? (object)(fromV + (toV - fromV) * e) : fromF + (toF - fromF) * e;
 		else if (method == "to")
 		{
@@ -132,27 +120,8 @@ public class iTween : MonoBehaviour
 		lastEase = e;
 	}
 
-	float Ease(float p)
-	{
-		switch (ease)
-		{
-			case EaseType.easeInQuad: return p * p;
-			case EaseType.easeOutQuad: return p * (2 - p);
-			case EaseType.easeInOutQuad: return p < 0.5f ? 2 * p * p : 1 - 2 * (1 - p) * (1 - p);
-			case EaseType.easeInSine: return 1 - Mathf.Cos(p * Mathf.PI / 2);
-			case EaseType.easeOutSine: return Mathf.Sin(p * Mathf.PI / 2);
-			case EaseType.easeInOutSine: return (1 - Mathf.Cos(p * Mathf.PI)) / 2;
-			default: return p;
-		}
-	}
-
 	void Callback(string key)
 	{
-		object cb = args[key];
-		if (cb == null) return;
-		object param = key == "onupdate" && type == "value" ? current : args[key + "params"];
-		GameObject target = args[key + "target"] as GameObject ?? gameObject;
-		if (cb is string name) target.SendMessage(name, param, SendMessageOptions.DontRequireReceiver);
-		else if (cb is Action<object> action) action(param);
+		if (args[key] is string name) gameObject.SendMessage(name, key == "onupdate" && type == "value" ? current : null, SendMessageOptions.DontRequireReceiver);
 	}
 }
