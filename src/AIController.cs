@@ -246,8 +246,8 @@ public class AIController : SnakeController
                 EvadeForSnake(snakeDistance);
             }
         }
-        // Returns true only for an in-progress turn; a new evasion still lets food scanning run.
-        return false;
+        // A new evasion counts as a collision too, so food scanning does not undo the turn.
+        return evadeTarget != null;
     }
 
     /// <summary>

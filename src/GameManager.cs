@@ -357,8 +357,8 @@ public class GameManager : MonoBehaviour {
 	private string rateKey {
 		get {
 			// On iPhone the rated flag is keyed by app version, so each new version can ask again.
-			// On other platforms it is keyed by bundle id, which means once only.
-			return Application.platform == RuntimePlatform.IPhonePlayer ? Application.version : EzIds.bundleID;
+			// On other platforms it has one fixed key, which means once only.
+			return Application.platform == RuntimePlatform.IPhonePlayer ? Application.version : PLAYER_RATED;
 		}
 	}
 

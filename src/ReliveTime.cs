@@ -19,7 +19,7 @@ public class ReliveTime : MonoBehaviour {
         tween.onValueUpdate.AddListener((time) => {
             if (stoped) {
                 tween.Stop();
-            } else if (Mathf.Abs(tween.time * time - (currentTime - 1)) < 0.01f) {
+            } else if (tween.time * time <= currentTime - 1) {
                 currentTime--;
                 timeText.text = currentTime + string.Empty;
             }

@@ -20,6 +20,11 @@ public class RewardVideoCallback : MonoBehaviour
         // The object name matters here; ad callbacks are routed to the object by this name, so
         // renaming it stops them arriving.
         name = "rewardwallBridge";
+#if UNITY_IPHONE
+        MVRewardAdsUnity.RewardWallAdShowSuccess = RewardWallAdShowSuccess;
+        MVRewardAdsUnity.RewardWallAdShowFailed = onIosShowFail;
+        MVRewardAdsUnity.RewardWallOnVideoAdDismissed = RewardWallOnVideoAdDismissed;
+#endif
 
         //iniitals  Reward ads handler
         MVRewardAdsUnity.sharedInstanceForAndroid(unitId);

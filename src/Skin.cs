@@ -33,8 +33,8 @@ public class Skin : MonoBehaviour {
 
     public int[] increaseBodyIndexs {
         get {
-            // A looping skin, or one with no increase indexes, yields {-1}, an index that matches
-            // no body position.
+            // A looping skin, or one with no increase indexes, yields {-1}, which IsIncreaseBodyIndex
+            // matches to the last starting body (initLength - 1), so such a skin grows at its tail.
             if (increaseIndexs == null || increaseIndexs.Length == 0 || isLoop) {
                 return new int[] { -1 };
             }

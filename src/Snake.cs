@@ -293,7 +293,7 @@ public class Snake : MonoBehaviour
             }
 
             // increaseBodyMax is the number of insertion points actually found. IncreaseBody takes
-            // a modulo by it, so a skin with no increase indexes leaves it at zero.
+            // a modulo by it; a skin with no increase indexes finds one, its last starting body.
             increaseBodyMax = Mathf.Min(increasePrvBodies.Length, indexOfIncreasePrvBodies);
         }
 
@@ -345,12 +345,15 @@ public class Snake : MonoBehaviour
             nextBody.target = prevBody.transform;
             // Segments behind the removed one each move up one slot, so the chain closes with no
             // gap.
+            Vector3 prevPosition = nextBody.transform.position;
             nextBody.transform.position = body.position;
             nextBody = nextBody.nextBody;
 
             while (nextBody != null)
             {
-                nextBody.transform.position = nextBody.prevBody.transform.position;
+                Vector3 nextPosition = nextBody.transform.position;
+                nextBody.transform.position = prevPosition;
+                prevPosition = nextPosition;
                 nextBody = nextBody.nextBody;
             }
         }

@@ -11,16 +11,15 @@ public class TweenMove : Tween
 	public override void PlayNow ()
 	{
 		if (offsetMode) {
+			Vector3 amount = position;
 			if (useLossyScale) {
-				// This scales the stored field in place, so each replay multiplies the offset by
-				// lossyScale again.
-				position.Scale (transform.lossyScale);
+				amount.Scale (transform.lossyScale);
 			}
 			
 			// OnUpdate and OnComplete are passed by name; iTween calls them through SendMessage on
 			// this GameObject.
 			iTween.MoveBy (gameObject, iTween.Hash (
-				"amount", position,
+				"amount", amount,
 				"time", time,
 				"delay", delay,
 				"space", localSpace == true ? Space.Self : Space.World,

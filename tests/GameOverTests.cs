@@ -31,7 +31,9 @@ public class GameOverTests
 	{
 		Run(() => {
 			Play(1.5f);
-			Assert.Contains("Canvas/RevivePanel: [panel]", Die());
+			Assert.Contains("Canvas/RevivePanel/InnerPanel/ReliveTime/Text: \"5\"", Die());
+			// A slow frame that lands 3.95 s before the end still passes the 4 s mark.
+			GameObject.Find("Canvas/RevivePanel/InnerPanel/ReliveTime/Circle").GetComponent<TweenFillAmount>().onValueUpdate.Invoke(0.79f);
 			var seen = new List<string>();
 			for (int i = 0; i < 330; i++)
 			{
@@ -39,7 +41,7 @@ public class GameOverTests
 				if (text != null && !seen.Contains(text.GetComponent<Text>().text)) seen.Add(text.GetComponent<Text>().text);
 				Player.Frame();
 			}
-			Assert.Equal(new[] { "5", "4", "3", "2", "1" }, seen.Take(5));
+			Assert.Equal(new[] { "4", "3", "2", "1" }, seen.Take(4));
 			var screen = Screen();
 			Assert.DoesNotContain("RevivePanel", screen);
 			Assert.Contains("GameOverPanel/InnerPanel/Score: \"SCORE : " + P.score + "\"", screen);

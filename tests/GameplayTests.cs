@@ -151,7 +151,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void ComputerSnakesHaveUniqueNamesSkinsAndSkillsChaseFoodAndDefendAfterRepeatedEvasions()
+	public void ComputerSnakesHaveUniqueNamesSkinsAndSkillsChaseFoodTurnFromTheBorderFirstAndDefendAfterRepeatedEvasions()
 	{
 		Run(() => {
 			Game(5, m => { m.baseSmartCount = 8; m.probeDistance = 6; });
@@ -174,6 +174,13 @@ public class GameplayTests
 			Assert.True(chased);
 			Do("wait 3.1");
 			Assert.False(defender.defendMode);
+			// Reborn facing the border with food beside it: the snake turns for the middle, not the food.
+			ai[0].Reborn(new Vector3(38, 0, 0));
+			ai[0].head.angle = ai[0].targetAngle = 0;
+			UnityEngine.Object.FindObjectOfType<Food>().transform.position = new Vector3(38, 2, 0);
+			Do("wait 0.05");
+			Assert.True(GameController.GetInstance().IsBorder(c[0].evadeTarget));
+			Assert.InRange(Mathf.DeltaAngle(ai[0].targetAngle, 180), -10, 10);
 		});
 	}
 
@@ -218,7 +225,7 @@ public class GameplayTests
 
 	// Skin_Zebra grows at two points: a shrink must hand its growth point back to the segment before.
 	[Fact]
-	public void GrowthAfterAShrinkOnTwoGrowthPointsKeepsOneChain()
+	public void AShrinkMovesTheTailUpAndGrowthAfterItOnTwoGrowthPointsKeepsOneChain()
 	{
 		Run(() => {
 			Start("--seed", "9");
@@ -235,6 +242,8 @@ public class GameplayTests
 			int grown = s.length;
 			Do("press Skill");
 			Until(() => s.length == grown - 1);
+			// The segments behind the removed one each move up one place: none lands on another.
+			for (Body b = s.head.nextBody; b.nextBody != null; b = b.nextBody) Assert.True(Vector3.Distance(b.position, b.nextBody.position) > 0.1f);
 			Do("release Skill");
 			for (int i = 0; i < 2; i++) s.Grow(100);
 			Do("wait 0.5");

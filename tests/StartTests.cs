@@ -90,6 +90,18 @@ public class StartTests
 			Assert.NotEqual(z, meteor.eulerAngles.z);
 			Assert.Equal(y + 10, ys.Max(), 3);
 			Assert.Equal(y, ys.Skip(90).Min(), 3);
+			// Played again with the lossy scale, the offset is scaled once each time.
+			var tween = title.GetComponent<TweenMove>();
+			tween.useLossyScale = true;
+			title.localScale = new Vector3(2, 2, 2);
+			for (int i = 0; i < 2; i++)
+			{
+				tween.Stop();
+				title.position = new Vector3(title.position.x, y, title.position.z);
+				tween.Play();
+				for (int f = 0; f < 90; f++) { Player.Frame(); ys[f] = title.position.y; }
+				Assert.Equal(y + 20, ys.Take(90).Max(), 3);
+			}
 			Panel.Open("RevivePanel");
 			var circle = GameObject.Find("Canvas/RevivePanel/InnerPanel/ReliveTime/Circle").GetComponent<Image>();
 			Player.Run(2.5f);

@@ -221,6 +221,8 @@ namespace AssemblyCSharpMVpass
             {
                 MVUnity.androidObject.Call("showRewardView",rewardId , userId);
             }
+#elif UNITY_IPHONE
+            showVideo(unitId, rewardId, userId);
 #endif
             
         }
@@ -236,6 +238,8 @@ namespace AssemblyCSharpMVpass
             {
                 isOK = MVUnity.androidObject.Call<bool>("isReady");
             }
+#elif UNITY_IPHONE
+            isOK = isVideoReadyToPlay(unitId);
 #endif
             return isOK;
         }
@@ -251,6 +255,14 @@ namespace AssemblyCSharpMVpass
             {
                 MVUnity.androidObject.Call("loadRewardView");
             }
+#elif UNITY_IPHONE
+            OnRewardLoad(OnLoadCallBackFunc);
+            OnRewardLoadError(OnLoadErrorCallBackFunc);
+            OnRewardDidClick(OnDidClickCallBackFunc);
+            OnRewardShowSuccess(OnShowSuccessCallBackFunc);
+            OnRewardShowFailed(OnShowFailedCallBackFunc);
+            OnRewardVideoAdDismissed(onVideoAdDismissedCallBackFunc);
+            loadVideo(unitId);
 #endif
             
         }

@@ -63,7 +63,7 @@ namespace AssemblyCSharpMVpass
                 androidObject.Call("preloadNative", unitId, fbPlacementId, adCategoryString, json);
             }
 #elif UNITY_IPHONE
-            preloadNativeAds(unitId, fbPlacementId, false, adCategory.ToString("d"), null);
+            preloadNativeAds(unitId, fbPlacementId, autoCacheImage, adCategory.ToString("d"), JsonUtility.ToJson(new MVTemplateWrapper { objects = supportedTemplates }));
 #endif
 
 		}
