@@ -321,14 +321,14 @@ public class AIController : SnakeController
         }
         skill.OnReScan();
         scanTarget = null;
-        int blockNum = GameController.GetInstance().FindFoods(snake.position, radarRadius, foodCDs);
-        if (blockNum == 0)
+        int foodNum = GameController.GetInstance().FindFoods(snake.position, radarRadius, foodCDs);
+        if (foodNum == 0)
         {
             return false;
         }
-        blockNum = Mathf.Min(blockNum, foodCDs.Length);
+        foodNum = Mathf.Min(foodNum, foodCDs.Length);
         float minDistance = float.MaxValue;
-        for (int i = 0; i < blockNum; i++)
+        for (int i = 0; i < foodNum; i++)
         {
             Collider item = foodCDs[i];
             var food = item.GetComponent<Food>();

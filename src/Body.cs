@@ -24,7 +24,7 @@ public class Body : MonoBehaviour
 	/// <summary>
 	/// 是否在游戏场景
 	/// </summary>
-	protected bool isGameScent = false;
+	protected bool isGameScene = false;
 	/// <summary>
 	/// 上一次追踪的时间
 	/// </summary>
@@ -184,7 +184,7 @@ public class Body : MonoBehaviour
 
 	void Update()
 	{
-		if (isGameScent)
+		if (isGameScene)
 		{
 			OnUpdate();
 		}
@@ -192,7 +192,7 @@ public class Body : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		if (isGameScent)
+		if (isGameScene)
 		{
 			OnFixedUpdate();
 		}
@@ -209,7 +209,7 @@ public class Body : MonoBehaviour
 			contentItem.transform.SetParent(contentTransform, false);
 			contentItem.name = contentObj.name;
 		}
-		isGameScent = GameManager.instance.currentScene == "Game";
+		isGameScene = GameManager.instance.currentScene == "Game";
 	}
 
 	protected virtual void OnStart()

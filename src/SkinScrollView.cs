@@ -8,7 +8,7 @@ public class SkinScrollView : MonoBehaviour {
     private Button selectedButton;
     private Text selectedButtonText;
     private Scrollbar scrollbar;
-    private bool dragging;
+    private bool dragEnded;
 
     private int selectedIndex;
     private float lastScrollValue;
@@ -101,9 +101,8 @@ public class SkinScrollView : MonoBehaviour {
     }
 
     private void Update() {
-        // "dragging" is true after a drag ends; snapping waits until the scroll speed drops below
-        // 0.02 per second.
-        if (!dragging || scrollVelocity > 0.02) return;
+        // After a drag ends, snapping waits until the scroll speed drops below 0.02 per second.
+        if (!dragEnded || scrollVelocity > 0.02) return;
 
         // Starts from the current selection, so ties keep it, and chooses the nearest snap point.
         float minDistance = Mathf.Abs(values[selectedIndex] - scrollbar.value);
@@ -124,11 +123,11 @@ public class SkinScrollView : MonoBehaviour {
     /// The button is hidden while the user drags and reappears once snapping starts.
     /// </summary>
     public void OnBeginDrag() {
-        dragging = false;
+        dragEnded = false;
         selectedButton.gameObject.SetActive(false);
     }
 
     public void OnEndDrag() {
-        dragging = true;
+        dragEnded = true;
     }
 }
