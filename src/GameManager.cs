@@ -255,8 +255,7 @@ public class GameManager : MonoBehaviour {
 		prefabs = new Dictionary<string, GameObject>();
 		skins = new Dictionary<string, Skin>();
 		sortSkins = new ArrayList();
-		GameObject[] array = Resources.LoadAll<GameObject>("Prefabs");
-		foreach (GameObject prefab in array) {
+		foreach (GameObject prefab in Resources.LoadAll<GameObject>("Prefabs")) {
 			prefabs.Add(prefab.name, prefab);
 			if (prefab.name.StartsWith("Skin_")) {
 				Skin skin = prefab.GetComponent<Skin>();
@@ -274,8 +273,7 @@ public class GameManager : MonoBehaviour {
 	 */
 	private void LoadSprites() {
 		sprites = new Dictionary<string, Sprite>();
-		Sprite[] array = Resources.LoadAll<Sprite>("Sprites");
-		foreach (Sprite sprite in array) {
+		foreach (Sprite sprite in Resources.LoadAll<Sprite>("Sprites")) {
 			sprites.Add(sprite.name, sprite);
 		}
 	}
@@ -296,8 +294,7 @@ public class GameManager : MonoBehaviour {
 	 */
 	private void LoadMaterials() {
 		materials = new Dictionary<string, Material>();
-		Material[] array = Resources.LoadAll<Material>("Materials");
-		foreach (Material material in array) {
+		foreach (Material material in Resources.LoadAll<Material>("Materials")) {
 			materials.Add(material.name, material);
 		}
 	}
@@ -306,12 +303,11 @@ public class GameManager : MonoBehaviour {
 	 * Load sounds here
 	 */
 	private void LoadSounds() {
-		AudioClip[] array = Resources.LoadAll<AudioClip>("Sounds");
 		sounds = new Dictionary<string, AudioClip>();
 		soundTimes = new Dictionary<AudioClip, float>();
-		foreach (AudioClip a in array) {
-			sounds.Add(a.name, a);
-			soundTimes.Add(a, 0);
+		foreach (AudioClip clip in Resources.LoadAll<AudioClip>("Sounds")) {
+			sounds.Add(clip.name, clip);
+			soundTimes.Add(clip, 0);
 		}
 	}
 
@@ -1057,8 +1053,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public bool BuySkin(string name) {
-		var skin = skins[name];
-		return BuySkin(skin);
+		return BuySkin(skins[name]);
 	}
 
 	public bool BuySkin(Skin skin) {
@@ -1074,7 +1069,7 @@ public class GameManager : MonoBehaviour {
 	public bool CanAffordToSkin() {
 		foreach (Skin skin in skins.Values) {
 			// This returns true if any still-locked skin costs no more than the current coins.
-			if (!IsSkinUnlocked(skin.name) && coin >= skins[skin.name].cost) {
+			if (!IsSkinUnlocked(skin.name) && coin >= skin.cost) {
 				return true;
 			}
 		}

@@ -125,8 +125,7 @@ public class RewardVideoCallback : MonoBehaviour
     /// </summary>
     void onAdClose(string message)
     {
-        MVRewardAdInfo reward = new MVRewardAdInfo();
-        reward = JsonUtility.FromJson<MVRewardAdInfo>(message);
+        MVRewardAdInfo reward = JsonUtility.FromJson<MVRewardAdInfo>(message);
         if (reward != null)
         {
             Debug.Log("Mobvista video ad close:" + message);

@@ -50,7 +50,7 @@ public class SkinScrollView : MonoBehaviour {
                     FixButtonText();
                 } else {
                     // BuySkin returning false is taken to mean not enough coins.
-                    Panel.Open("NotEnoughCoin", (System.Action<string>)null);
+                    Panel.Open("NotEnoughCoin", null);
                 }
             } else {
                 GameManager.instance.SelectSkin(skin.name);

@@ -156,7 +156,7 @@ public class Snake : MonoBehaviour
 
     public static Snake Create(Transform parent, string name, Skin skin, string skillName, Vector3 position, bool smart, bool isPlayer)
     {
-        GameObject go = (GameObject)Instantiate(GameManager.instance.snakePrefab);
+        GameObject go = Instantiate(GameManager.instance.snakePrefab);
         go.name = name;
         // Each new snake takes the layer one below "Snake0" for each sibling already under the
         // parent, so the layer depends on creation order.
@@ -194,7 +194,7 @@ public class Snake : MonoBehaviour
 
         record = GameController.GetInstance().CreateRecord(name, isPlayer);
 
-        GameObject nameGameObject = (GameObject)Instantiate(GameManager.instance.namePrefab);
+        GameObject nameGameObject = Instantiate(GameManager.instance.namePrefab);
         nameGameObject.transform.SetParent(transform);
         nameText = nameGameObject.GetComponent<TextMesh>();
         nameText.text = name;
@@ -325,7 +325,7 @@ public class Snake : MonoBehaviour
             nextBody.target = body.transform;
         }
         increasePrvBodies[increaseBodyIndex] = body;
-        increaseBodyIndex = (++increaseBodyIndex) % increaseBodyMax;
+        increaseBodyIndex = (increaseBodyIndex + 1) % increaseBodyMax;
 
         if (increaseBodies == null) { increaseBodies = new Stack<Body>(); }
         // The stack records insertion order, so ReduceBody removes the newest added segment first.
@@ -620,7 +620,7 @@ public class Snake : MonoBehaviour
 
     public float AngleTo(Body body)
     {
-        return ((Body)head).AngleTo(body);
+        return head.AngleTo(body);
     }
 
     public void UpdateRecord(int rank)

@@ -22,7 +22,7 @@ public class TweenMove : Tween
 				"amount", amount,
 				"time", time,
 				"delay", delay,
-				"space", localSpace == true ? Space.Self : Space.World,
+				"space", localSpace ? Space.Self : Space.World,
 				"easetype", easeType,
 				"looptype", loopType,
 				"onupdate", "OnUpdate",

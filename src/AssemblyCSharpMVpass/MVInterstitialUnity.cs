@@ -171,9 +171,7 @@ namespace AssemblyCSharpMVpass
 			
 			#if UNITY_ANDROID
 
-			string adCategoryStr;
-                MVAdCategory enumVal = adCategory;
-                adCategoryStr = enumVal.ToString("d");
+			string adCategoryStr = adCategory.ToString("d");
 			
 			if (Application.platform != RuntimePlatform.OSXEditor) {
 				interstitialAndroidClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");

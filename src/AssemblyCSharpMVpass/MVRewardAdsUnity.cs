@@ -188,8 +188,7 @@ namespace AssemblyCSharpMVpass
                 {
                     isFinish = true;
                 }
-                MVRewardAdInfo reward = new MVRewardAdInfo();
-                reward = JsonUtility.FromJson<MVRewardAdInfo>(param2);
+                MVRewardAdInfo reward = JsonUtility.FromJson<MVRewardAdInfo>(param2);
                 RewardWallOnVideoAdDismissed(unitId, isFinish, reward);
             }
         }

@@ -58,8 +58,7 @@ namespace AssemblyCSharpMVpass
             if (Application.platform != RuntimePlatform.OSXEditor)
             {
                 string adCategoryString = adCategory.ToString("d");
-                var tempObject = new MVTemplateWrapper { objects = supportedTemplates };
-                var json = JsonUtility.ToJson(tempObject);
+                var json = JsonUtility.ToJson(new MVTemplateWrapper { objects = supportedTemplates });
                 androidObject.Call("preloadNative", unitId, fbPlacementId, adCategoryString, json);
             }
 #elif UNITY_IPHONE
